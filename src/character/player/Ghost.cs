@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace nope.ld35.character.player {
+    public class Ghost : MonoBehaviour {
+    }
+}
