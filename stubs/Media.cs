@@ -75,7 +75,18 @@ namespace UnityEngine
         /// </summary>
         public AudioClip Playing { get; private set; }
 
-        public void Play() { Playing = clip; }
+        [NonSerialized] private double startedAt;
+
+        /// <summary>
+        /// Seconds since Play started the clip.
+        /// </summary>
+        public float time { get { return (float)(Engine.time - startedAt); } }
+
+        public void Play()
+        {
+            Playing = clip;
+            startedAt = Engine.time;
+        }
     }
 
     public class SpriteRenderer : Component
