@@ -12,6 +12,7 @@ namespace UnityEngine
     public static class Engine
     {
         public const float FrameTime = 0.02f;
+        private const double FrameSeconds = 0.02, Epsilon = 1e-6;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Object> destroyQueue = new List<Object>();
@@ -47,24 +48,24 @@ namespace UnityEngine
         public static void Step()
         {
             frameCount++;
-            time += FrameTime * Time.timeScale;
+            time += FrameSeconds * Time.timeScale;
             ForEachBehaviour(behaviour =>
             {
                 if (behaviour.started) return;
                 behaviour.started = true;
                 behaviour.Call("Start");
             }, true);
-            while (fixedTime + Physics2D.FixedStep <= time + 1e-9)
+            while (fixedTime + FrameSeconds <= time + Epsilon)
             {
-                fixedTime += Physics2D.FixedStep;
+                fixedTime += FrameSeconds;
                 ForEachBehaviour(behaviour => behaviour.Call("FixedUpdate"), false);
                 Physics2D.Simulate();
             }
             ForEachBehaviour(behaviour => behaviour.Call("Update"), false);
-            Resume(coroutine => coroutine.frame < frameCount && !(coroutine.wait is WaitForEndOfFrame) && (!(coroutine.wait is WaitForSeconds) || time + 1e-9 >= coroutine.until));
+            Resume(coroutine => coroutine.frame < frameCount && !(coroutine.wait is WaitForEndOfFrame) && (!(coroutine.wait is WaitForSeconds) || time + Epsilon >= coroutine.until));
             foreach (var animationEvent in animationEvents.ToArray())
             {
-                if (animationEvent.due > time + 1e-9) continue;
+                if (animationEvent.due > time + Epsilon) continue;
                 animationEvents.Remove(animationEvent);
                 if (animationEvent.animator.gameObject.activeInHierarchy) animationEvent.action(animationEvent.animator);
             }

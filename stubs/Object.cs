@@ -9,7 +9,9 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name;
+        private string objectName;
+
+        public virtual string name { get { return objectName; } set { objectName = value; } }
 
         [NonSerialized] internal bool destroyed;
 
@@ -193,7 +195,8 @@ namespace UnityEngine
     {
         [NonSerialized] private GameObject owner;
 
-        public GameObject gameObject { get { return owner; } internal set { owner = value; name = value.name; } }
+        public GameObject gameObject { get { return owner; } internal set { owner = value; } }
+        public override string name { get { return owner.name; } set { owner.name = value; } }
         public Transform transform { get { return owner.transform; } }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }

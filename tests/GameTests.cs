@@ -40,5 +40,56 @@ namespace nope.ld35.tests
 			Assert.IsType<ShapeCircle>(Current);
 			Assert.Equal(Current.transform.position, Game.Instance.GameCamera.position);
 		}
+
+		[Fact]
+		public void CancelPausesAndTheGameMenuResumesRestartsOrQuits()
+		{
+			Begin();
+			Stage stage = Game.Instance.CurrentStage;
+			Run("axis Horizontal 1", "press Cancel");
+			Assert.Equal("Game Menu", Menu());
+			Vector3 at = Current.transform.position;
+			Run("wait 1");
+			Assert.Equal(at, Current.transform.position);
+			Run("press c");
+			Assert.False(Game.Instance.IsPaused);
+			Assert.Equal("none", Menu());
+			Run("press Cancel", "press Cancel");
+			Assert.False(Game.Instance.IsPaused);
+			Run("press Cancel", "press r");
+			Assert.False(Game.Instance.IsPaused);
+			Assert.NotSame(stage, Game.Instance.CurrentStage);
+			Run("press Cancel", "press q");
+			Assert.True(Application.HasQuit);
+		}
+
+		[Fact]
+		public void MusicGoesOnWhenTheSameTrackIsAskedForAgain()
+		{
+			Begin();
+			Run("wait 1", "press Cancel", "press r");
+			Assert.Equal("Main", MusicManager.Instance.Source.Playing.name);
+			Assert.True(MusicManager.Instance.Source.time >= 1);
+		}
+
+		[Fact]
+		public void SceneryDriftsAndWrapsAndHelpersDoTheirPart()
+		{
+			Begin();
+			MovingObject background = Game.Instance.CurrentStage.Background.GetComponent<MovingObject>();
+			Assert.Equal(background.Velocity.x < 0, background.GetComponent<SpriteRenderer>().flipX);
+			Vector3 at = background.transform.position;
+			Run("wait 1");
+			Assert.Equal(at.x + 50 * background.Velocity.x, background.transform.position.x, 3);
+			Run("place Background " + (background.Velocity.x < 0 ? -40 : 40) + " 0");
+			Assert.Equal(background.Velocity.x < 0 ? 40 : -40, background.transform.position.x, 0);
+
+			Transform near = Current.transform.Find("Near Terrain");
+			near.rotation = Quaternion.AngleAxis(30, Vector3.forward);
+			Run("axis Horizontal 1");
+			Assert.Equal(Quaternion.identity, near.rotation);
+			Assert.Equal(Current.PlayerMovement.Body.velocity.magnitude, Current.transform.Find("Visual").GetComponent<Animator>().GetFloat("speed"));
+			Assert.False(GameObject.Find("Database") != null);
+		}
 	}
 }
