@@ -16,7 +16,7 @@ namespace UnityEngine
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Object> destroyQueue = new List<Object>();
-        internal static List<Coroutine> coroutines = new List<Coroutine>();
+        internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<(Animator animator, double due, Action<Animator> action)> animationEvents = new List<(Animator, double, Action<Animator>)>();
         internal static double time;
         internal static int frameCount;
@@ -158,8 +158,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float timeScale = 1f;
-
-        public static float time { get { return (float)Engine.time; } }
     }
 
     public static class Input

@@ -48,7 +48,6 @@ namespace UnityEngine
         /// A bool, or whether a trigger was set since the last Rebind.
         /// </summary>
         public bool GetBool(string name) { return parameters.TryGetValue(name, out object value) && value is bool b && b; }
-        public int GetInteger(string name) { return parameters.TryGetValue(name, out object value) && value is int i ? i : 0; }
         public float GetFloat(string name) { return parameters.TryGetValue(name, out object value) && value is float f ? f : 0f; }
 
         public void Rebind() { parameters.Clear(); }

@@ -23,7 +23,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
 
         public virtual Bounds bounds { get { return Bounds.Around(transform.position, transform.position); } }
 
@@ -47,7 +46,7 @@ namespace UnityEngine
                 Vector3 low = new Vector3(float.MaxValue, float.MaxValue, 0), high = new Vector3(float.MinValue, float.MinValue, 0);
                 for (int corner = 0; corner < 4; corner++)
                 {
-                    Vector3 p = transform.TransformPoint(new Vector3(offset.x + size.x * ((corner & 1) - 0.5f), offset.y + size.y * ((corner >> 1) - 0.5f), 0));
+                    Vector3 p = transform.TransformPoint(new Vector3(size.x * ((corner & 1) - 0.5f), size.y * ((corner >> 1) - 0.5f), 0));
                     low = new Vector3(Math.Min(low.x, p.x), Math.Min(low.y, p.y), 0);
                     high = new Vector3(Math.Max(high.x, p.x), Math.Max(high.y, p.y), 0);
                 }
@@ -66,7 +65,7 @@ namespace UnityEngine
             {
                 Vector3 scale = transform.lossyScale;
                 float r = radius * Math.Max(Math.Abs(scale.x), Math.Abs(scale.y));
-                return new Bounds(transform.TransformPoint(offset), new Vector3(2 * r, 2 * r, 0));
+                return new Bounds(transform.position, new Vector3(2 * r, 2 * r, 0));
             }
         }
     }
