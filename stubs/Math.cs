@@ -113,11 +113,6 @@ namespace UnityEngine
             Vector3 low = min, high = max;
             return point.x >= low.x && point.x <= high.x && point.y >= low.y && point.y <= high.y && point.z >= low.z && point.z <= high.z;
         }
-
-        internal static Bounds Around(Vector3 low, Vector3 high)
-        {
-            return new Bounds((low + high) * 0.5f, high - low);
-        }
     }
 
     public static class Mathf

@@ -24,12 +24,26 @@ namespace UnityEngine
     {
         public bool isTrigger;
 
-        public virtual Bounds bounds { get { return Bounds.Around(transform.position, transform.position); } }
+        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
         internal virtual bool Meets(Vector2 low, Vector2 high)
         {
             Bounds b = bounds;
             return b.min.x <= high.x && b.max.x >= low.x && b.min.y <= high.y && b.max.y >= low.y;
+        }
+
+        /// <summary>
+        /// The smallest box around the points.
+        /// </summary>
+        internal static Bounds Around(List<Vector2> points)
+        {
+            Vector2 low = points[0], high = points[0];
+            foreach (Vector2 p in points)
+            {
+                low = new Vector2(Math.Min(low.x, p.x), Math.Min(low.y, p.y));
+                high = new Vector2(Math.Max(high.x, p.x), Math.Max(high.y, p.y));
+            }
+            return new Bounds((Vector3)(low + high) * 0.5f, high - low);
         }
 
         internal override void Deactivated() { Physics2D.ignored.RemoveAll(pair => pair.Item1 == this || pair.Item2 == this); }
@@ -43,14 +57,12 @@ namespace UnityEngine
         {
             get
             {
-                Vector3 low = new Vector3(float.MaxValue, float.MaxValue, 0), high = new Vector3(float.MinValue, float.MinValue, 0);
+                List<Vector2> corners = new List<Vector2>();
                 for (int corner = 0; corner < 4; corner++)
                 {
-                    Vector3 p = transform.TransformPoint(new Vector3(size.x * ((corner & 1) - 0.5f), size.y * ((corner >> 1) - 0.5f), 0));
-                    low = new Vector3(Math.Min(low.x, p.x), Math.Min(low.y, p.y), 0);
-                    high = new Vector3(Math.Max(high.x, p.x), Math.Max(high.y, p.y), 0);
+                    corners.Add(transform.TransformPoint(new Vector3(size.x * ((corner & 1) - 0.5f), size.y * ((corner >> 1) - 0.5f), 0)));
                 }
-                return Bounds.Around(low, high);
+                return Around(corners);
             }
         }
     }
@@ -100,13 +112,9 @@ namespace UnityEngine
         {
             get
             {
-                Vector3 low = new Vector3(float.MaxValue, float.MaxValue, 0), high = new Vector3(float.MinValue, float.MinValue, 0);
-                foreach ((Vector2 p, Vector2 _) in Edges())
-                {
-                    low = new Vector3(Math.Min(low.x, p.x), Math.Min(low.y, p.y), 0);
-                    high = new Vector3(Math.Max(high.x, p.x), Math.Max(high.y, p.y), 0);
-                }
-                return Bounds.Around(low, high);
+                List<Vector2> points = new List<Vector2>();
+                foreach ((Vector2 p, Vector2 _) in Edges()) points.Add(p);
+                return Around(points);
             }
         }
 
