@@ -201,7 +201,7 @@ namespace nope.ld35.example
 			animator.AddEvent("death", 0f, a => a.transform.Find("Death").GetComponent<SpriteRenderer>().sprite = new Sprite("dead"));
 			animator.AddEvent("death", 1f, a => a.SendMessage("AnimationShowGameOver"));
 
-			GameObject circle = ShapeObject(player, "Circle", typeof(ShapeCircle));
+			GameObject circle = ShapeObject<ShapeCircle>(player, "Circle");
 			Add<CircleAnimations>(circle.transform.Find("Visual").gameObject);
 			Node(circle.transform, "Visual/Spring");
 			Add<NoRotation>(circle.transform.Find("Near Terrain").gameObject);
@@ -209,25 +209,23 @@ namespace nope.ld35.example
 			spikes.tag = "PlayerAttack";
 			Add<CircleCollider2D>(spikes).radius = 0.8f;
 			spikes.SetActive(false);
-			ShapeObject(player, "Square", typeof(ShapeSquare)).SetActive(false);
-			ShapeObject(player, "Rhomboid", typeof(ShapeRhomboid)).SetActive(false);
+			ShapeObject<ShapeSquare>(player, "Square").SetActive(false);
+			ShapeObject<ShapeRhomboid>(player, "Rhomboid").SetActive(false);
 			return player;
 		}
 
-		private static GameObject ShapeObject( GameObject player, string name, Type shape )
+		private static GameObject ShapeObject<T>( GameObject player, string name ) where T : Shape
 		{
 			GameObject obj = Node(player.transform, "Shapes/" + name, Character);
 			obj.tag = "PlayerHittable";
-			if( shape == typeof(ShapeCircle) ) Add<ShapeCircle>(obj);
-			else if( shape == typeof(ShapeSquare) ) Add<ShapeSquare>(obj);
-			else Add<ShapeRhomboid>(obj);
+			Add<T>(obj);
 			GameObject visual = Node(obj.transform, "Visual");
 			SpriteRenderer sprite = Add<SpriteRenderer>(visual);
 			sprite.sprite = new Sprite(name);
 			Add<Animator>(visual);
 			Add<Movement>(obj).flippable = new[] { sprite };
 			Add<Rigidbody2D>(obj);
-			if( shape == typeof(ShapeCircle) ) Add<CircleCollider2D>(obj);
+			if( typeof(T) == typeof(ShapeCircle) ) Add<CircleCollider2D>(obj);
 			else Add<BoxCollider2D>(obj);
 			GameObject near = Node(obj.transform, "Near Terrain");
 			Add<ShapeNearTerrain>(near);

@@ -52,9 +52,6 @@ namespace UnityEngine
             map[source] = clone;
             map[source.transform] = clone.transform;
             clone.transform.SetParentRaw(parent);
-            clone.transform.localPosition = source.transform.localPosition;
-            clone.transform.localRotation = source.transform.localRotation;
-            clone.transform.localScale = source.transform.localScale;
             foreach (Component component in source.components)
             {
                 if (component is Transform) continue;
@@ -67,14 +64,13 @@ namespace UnityEngine
             return clone;
         }
 
-        // The engine copies a script's serialized (public) fields; the stand-in's own components
-        // copy all of their state but what is marked NonSerialized.
+        // The engine copies a script's serialized (public) fields; the stand-in's own components,
+        // transforms included, copy all of their state but what is marked NonSerialized.
         private static void CopyFields(Component source, Component clone, Dictionary<Object, Object> map)
         {
-            bool stubType;
             for (Type type = source.GetType(); type != typeof(Component); type = type.BaseType)
             {
-                stubType = type.Assembly == typeof(Object).Assembly;
+                bool stubType = type.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (field.IsDefined(typeof(NonSerializedAttribute), false) || field.IsInitOnly || !(stubType || field.IsPublic)) continue;
