@@ -140,7 +140,7 @@ namespace nope.ld35.example
 			});
 			Add<CharacterLife>(enemy, life => { life.Hits = 2; life.InvincibleTime = 0.5f; });
 			Add<PowerUpSpawner>(enemy, spawner => { spawner.powerUps = powerUps; spawner.probability = 50; });
-			Add<Rigidbody2D>(enemy);
+			Add<Rigidbody2D>(enemy).drag = 2;
 			Add<BoxCollider2D>(enemy);
 			Add<CircleCollider2D>(enemy);
 			Add<AudioSource>(enemy);

@@ -75,15 +75,34 @@ namespace UnityEngine
             Input.Clear();
         }
 
+        /// <summary>
+        /// Start reaches each behaviour found awake in the pass; the other calls go to the
+        /// behaviours due at the start of the pass, unless one is switched off before its turn, so
+        /// one switched on during the pass waits for the next.
+        /// </summary>
         private static void ForEachBehaviour(Action<MonoBehaviour> call, bool starting)
         {
+            List<MonoBehaviour> due = new List<MonoBehaviour>();
             foreach (GameObject obj in objects.ToArray())
             {
                 foreach (Component component in obj.components.ToArray())
                 {
-                    if (component is MonoBehaviour behaviour && behaviour.enabled && behaviour.awoken && obj.activeInHierarchy && (starting || behaviour.started)) call(behaviour);
+                    if (component is MonoBehaviour behaviour && Due(behaviour))
+                    {
+                        if (starting) call(behaviour);
+                        else if (behaviour.started) due.Add(behaviour);
+                    }
                 }
             }
+            foreach (MonoBehaviour behaviour in due)
+            {
+                if (Due(behaviour)) call(behaviour);
+            }
+        }
+
+        private static bool Due(MonoBehaviour behaviour)
+        {
+            return behaviour.enabled && behaviour.awoken && behaviour.gameObject.activeInHierarchy;
         }
 
         private static void Resume(Predicate<Coroutine> ready)

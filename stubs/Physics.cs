@@ -1,5 +1,6 @@
-// A stand-in for the Unity engine's 2D physics, not the engine: bodies keep and integrate their
-// velocity, area queries test collider shapes, and contacts are the ones a host reports.
+// A stand-in for the Unity engine's 2D physics, not the engine: bodies integrate their velocity,
+// with linear drag, and turn their object; area queries test collider shapes, and contacts are
+// the ones a host reports.
 using System;
 using System.Collections.Generic;
 
@@ -9,15 +10,27 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public float angularVelocity;
-        public float rotation;
+        public float drag;
         public bool isKinematic;
+
+        /// <summary>
+        /// The object's angle about z, in degrees: setting one turns the other.
+        /// </summary>
+        public float rotation
+        {
+            get { Quaternion q = transform.rotation; return (float)(2 * Math.Atan2(q.z, q.w) * 180 / Math.PI); }
+            set { transform.rotation = Quaternion.AngleAxis(value, Vector3.forward); }
+        }
 
         /// <summary>
         /// Mass 1: the force acts for one fixed step.
         /// </summary>
         public void AddForce(Vector2 force) { velocity = velocity + force * Physics2D.FixedStep; }
 
-        public void AddTorque(float torque) { angularVelocity += torque * Physics2D.FixedStep; }
+        /// <summary>
+        /// Inertia 1: the torque, in radians, acts for one fixed step on the speed in degrees.
+        /// </summary>
+        public void AddTorque(float torque) { angularVelocity += torque * Physics2D.FixedStep * 180 / (float)Math.PI; }
     }
 
     public class Collider2D : Behaviour
@@ -190,6 +203,7 @@ namespace UnityEngine
             {
                 Rigidbody2D body = obj.GetComponent<Rigidbody2D>();
                 if (body == null || !obj.activeInHierarchy) continue;
+                body.velocity = body.velocity * (1 / (1 + FixedStep * body.drag));
                 obj.transform.position = obj.transform.position + (Vector3)(body.velocity * FixedStep);
                 body.rotation += body.angularVelocity * FixedStep;
             }

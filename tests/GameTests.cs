@@ -85,9 +85,9 @@ namespace nope.ld35.tests
 			Assert.Equal(background.Velocity.x < 0 ? 40 : -40, background.transform.position.x, 0);
 
 			Transform near = Current.transform.Find("Near Terrain");
-			near.rotation = Quaternion.AngleAxis(30, Vector3.forward);
-			Run("axis Horizontal 1");
-			Assert.Equal(Quaternion.identity, near.rotation);
+			Run("press Use Spikes", "axis Horizontal 1");
+			Assert.True((Current.transform.rotation * new Vector3(1, 0, 0)).y > 0.01f);
+			Assert.Equal(0, (near.rotation * new Vector3(1, 0, 0)).y, 5);
 			Assert.Equal(Current.PlayerMovement.Body.velocity.magnitude, Current.transform.Find("Visual").GetComponent<Animator>().GetFloat("speed"));
 			Assert.False(GameObject.Find("Database") != null);
 		}

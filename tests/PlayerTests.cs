@@ -68,6 +68,10 @@ namespace nope.ld35.tests
 			Assert.Equal("PlayerHittable", square.gameObject.tag);
 			Run("axis Horizontal 1");
 			Assert.Equal(ShapeController.SHAPES.CIRCLE, Current.Type);
+			Run("press Shape Square");
+			Assert.Equal(ShapeController.SHAPES.SQUARE, Current.Type);
+			Run("press Shape Square");
+			Assert.Equal(ShapeController.SHAPES.CIRCLE, Current.Type);
 			Vector3 at = Current.transform.position;
 			Run("press Use Spring");
 			Assert.Equal(ShapeController.SHAPES.RHOMBOID, Current.Type);
