@@ -68,6 +68,15 @@ namespace nope.ld35.tests
 			Program.Run("part Square | " + target);
 		}
 
+		/// <summary>
+		/// Drops a power-up in the stage, as a dying enemy's PowerUpSpawner does.
+		/// </summary>
+		protected static void Drop( string type )
+		{
+			GameObject powerUp = Object.Instantiate(Scene.Prefabs.Find(type).gameObject);
+			powerUp.transform.parent = Game.Instance.CurrentStage.transform;
+		}
+
 		protected static GameUIController Hud { get { return GameUIController.Instance; } }
 
 		protected static ShapeController Player { get { return Game.Instance.GetComponentInChildren<ShapeController>(); } }

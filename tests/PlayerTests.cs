@@ -31,6 +31,8 @@ namespace nope.ld35.tests
 			Run("axis Horizontal 1", "axis Vertical 0", "wait 5");
 			Assert.Equal(10, Velocity.x);
 			Assert.False(Current.PlayerMovement.flippable[0].flipX);
+			Run("axis Horizontal -1", "wait 5");
+			Assert.Equal(-10, Velocity.x);
 		}
 
 		[Fact]
@@ -95,6 +97,9 @@ namespace nope.ld35.tests
 			Run("press Use Spikes");
 			Assert.False(circle.Spikes.gameObject.activeSelf);
 			Run("wait 5", "press Use Spikes");
+			Assert.True(circle.Spikes.gameObject.activeSelf);
+			Drop("SPIKES");
+			Run("touch Circle | SPIKES(Clone)", "wait 10.1", "press Use Spikes");
 			Assert.True(circle.Spikes.gameObject.activeSelf);
 		}
 	}

@@ -15,15 +15,6 @@ namespace nope.ld35.tests
 			Begin();
 		}
 
-		/// <summary>
-		/// Drops a power-up in the stage, as a dying enemy's PowerUpSpawner does.
-		/// </summary>
-		private static void Drop( string type )
-		{
-			GameObject powerUp = Object.Instantiate(Scene.Prefabs.Find(type).gameObject);
-			powerUp.transform.parent = Game.Instance.CurrentStage.transform;
-		}
-
 		private static string Music { get { return MusicManager.Instance.Source.Playing.name; } }
 
 		[Fact]

@@ -67,7 +67,7 @@ namespace nope.ld35.tests
 			Run("press r");
 			Assert.Equal("none", Menu());
 			Assert.Equal("THE ARENA", Hud.NotificationImportant.text);
-			Assert.Equal(0, Game.Instance.Score);
+			Assert.Equal("0", Hud.Score.text);
 		}
 
 		[Fact]

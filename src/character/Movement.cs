@@ -34,9 +34,9 @@ namespace nope.ld35.character
             }
             Body.AddForce(new Vector2(x * ForceMultiplier, y * ForceMultiplier));
 
-            // Only positive speeds are capped; negative velocities pass unchanged, so leftward and
-            // falling speed are unlimited.
-            Body.velocity = new Vector2(Mathf.Min(MaxSpeed, Body.velocity.x), Mathf.Min(MaxSpeed, Body.velocity.y));
+            // Horizontal speed is capped both ways; vertically only upward speed is capped, so
+            // falling speed is unlimited.
+            Body.velocity = new Vector2(Mathf.Max(-MaxSpeed, Mathf.Min(MaxSpeed, Body.velocity.x)), Mathf.Min(MaxSpeed, Body.velocity.y));
             foreach(SpriteRenderer renderer in flippable) {
                 renderer.flipX = Body.velocity.x < 0;
             }

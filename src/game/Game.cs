@@ -78,7 +78,7 @@ namespace nope.ld35.game
 			IsEnded = false;
 
 			CurrentScenario = 0;
-			Score = 0;
+			ResetScore();
 
 			StartScenario();
 		}

@@ -95,6 +95,7 @@ namespace nope.ld35.character.player {
 
         public void UseFixedSpikes() {
             StopAllCoroutines();
+            RutineSpikes = null;
             PlayerMovement.Body.AddTorque (100f);
             Spikes.gameObject.SetActive(true);
             MusicManager.Instance.PlayPowerUp();
@@ -102,6 +103,7 @@ namespace nope.ld35.character.player {
 
         public void HideFixedSpikes() {
             StopAllCoroutines();
+            RutineSpikes = null;
             Spikes.gameObject.SetActive(false);
             MusicManager.Instance.PlayMain();
         }
