@@ -43,6 +43,8 @@ namespace nope.ld35.tests
 			Assert.True(enemy.Body.velocity.x > 0);
 			Run("part Vision | Circle");
 			Assert.Equal(Enemy.STATES.IDLE, enemy.CurrentState);
+			Run("place Circle " + (enemy.transform.position.x + 1) + " " + enemy.transform.position.y, "touch Vision | Circle", "part Vision | Circle", "wait 4.1");
+			Assert.True(enemy.CurrentState == Enemy.STATES.IDLE || enemy.CurrentState == Enemy.STATES.MOVING);
 		}
 
 		[Fact]
@@ -58,6 +60,7 @@ namespace nope.ld35.tests
 			Smash("Enemy(Clone)");
 			Assert.Equal("2", Hud.EnemiesLeft.text);
 			Assert.True(enemy.animator.GetBool("death"));
+			Assert.Equal("enemy death", enemy.Source.Playing.name);
 			Assert.Single(All<PowerUp>());
 			Assert.Equal(enemy.transform.position, All<PowerUp>()[0].transform.position);
 			Run("wait 1");
@@ -82,8 +85,13 @@ namespace nope.ld35.tests
 			Assert.True(spike == null);
 
 			EnemySpike invincible = WaitForObject("Invincible Spike(Clone)").GetComponent<EnemySpike>();
-			Run("wait 2", "press Shape Square", "press Use Spikes", "touch Circle/Spikes | Invincible Spike(Clone)");
+			Run("wait 2");
+			Vector2 before = Current.PlayerMovement.Body.velocity;
+			Smash("Invincible Spike(Clone)");
 			Assert.Equal("1", Hud.Lifes.text);
+			Assert.NotEqual(before, Current.PlayerMovement.Body.velocity);
+			Run("wait 2", "press Shape Square", "press Use Spikes", "touch Circle/Spikes | Invincible Spike(Clone)");
+			Assert.Equal("0", Hud.Lifes.text);
 			Assert.Equal("500", Hud.Score.text);
 			Assert.True(invincible != null);
 		}

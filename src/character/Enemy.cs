@@ -71,29 +71,38 @@ namespace nope.ld35.character
             }
             
             if (CurrentState == STATES.IDLE) { 
-                CurrentRutine = StartCoroutine(RutineIdle());
+                CurrentRutine = StartRutine(RutineIdle());
                 animator.SetInteger("state", 0);
             }
             else if (CurrentState == STATES.MOVING) { 
                 // The destination is picked once on entry; RutineMoving only reads it.
                 MovingDestination = Controller.GetValidPosition();
-                CurrentRutine = StartCoroutine(RutineMoving());
+                CurrentRutine = StartRutine(RutineMoving());
                 animator.SetInteger("state", 1);
             }
             else if (CurrentState == STATES.PLAYER_VISIBLE) { 
-                CurrentRutine = StartCoroutine(RutineFollowPlayer());
+                CurrentRutine = StartRutine(RutineFollowPlayer());
                 animator.SetInteger("state", 1);
             }
             else if (CurrentState == STATES.ATTACKING) { 
                 Play(AttackClip);
-                CurrentRutine = StartCoroutine(RutineAttacking());
+                CurrentRutine = StartRutine(RutineAttacking());
                 animator.SetInteger("state", 3);
             }
             else if (CurrentState == STATES.WAIT_STUN) { 
                 Play(HitClip);
-                CurrentRutine = StartCoroutine(RutineWaitStun());
+                CurrentRutine = StartRutine(RutineWaitStun());
                 animator.SetInteger("state", 0);
             }
+        }
+        /// <summary>
+        /// A routine runs at once up to its first yield; one that calls SetState before that has
+        /// already stored the next state's routine, which is kept in place of the finished one.
+        /// </summary>
+        private Coroutine StartRutine(IEnumerator rutine) {
+            Coroutine current = CurrentRutine;
+            Coroutine started = StartCoroutine(rutine);
+            return CurrentRutine == current ? started : CurrentRutine;
         }
         // wait a random idle time before start moving
         public IEnumerator RutineIdle() {
@@ -199,12 +208,14 @@ namespace nope.ld35.character
         }
         // end
         public void OnPlayerHitEnemy() {
-            // The hit is applied before the stun starts; a lethal hit stops all coroutines in
-            // OnCharacterDeath, but SetState then starts the stun routine.
+            // The hit is applied first; a lethal hit is left to OnCharacterDeath, so only a hit
+            // that does not kill stuns.
             Life.Hit();
             // 200 points per contact, added even while the enemy's life is invincible.
             Game.Instance.AddScore(200);
-            SetState(STATES.WAIT_STUN);
+            if (Life.Life > 0) {
+                SetState(STATES.WAIT_STUN);
+            }
         }
         // collision for player attack
         public void OnCollisionEnter2D(Collision2D collision) {

@@ -39,9 +39,9 @@ namespace nope.ld35.character
 
                     animator.SetTrigger("player_hit");
                     if (collision.gameObject.tag == "PlayerAttack") {
-                        // An attack collider is a child, so the message goes to its parent, which
-                        // is where OnHitted is handled.
-                        collision.transform.parent.gameObject.SendMessage("OnHitted", GetComponent<Collider2D>());
+                        // An attack collider is on the shape (the square) or on its child (the
+                        // circle's spikes), so the message goes to the shape, which handles it.
+                        collision.transform.GetComponentInParent<Movement>().SendMessage("OnHitted", GetComponent<Collider2D>());
                     } else {
                         collision.gameObject.SendMessage("OnHitted", GetComponent<Collider2D>());
                     }
