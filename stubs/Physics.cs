@@ -205,7 +205,7 @@ namespace UnityEngine
                 if (body == null || !obj.activeInHierarchy) continue;
                 body.velocity = body.velocity * (1 / (1 + FixedStep * body.drag));
                 obj.transform.position = obj.transform.position + (Vector3)(body.velocity * FixedStep);
-                body.rotation += body.angularVelocity * FixedStep;
+                if (body.angularVelocity != 0) body.rotation += body.angularVelocity * FixedStep;
             }
         }
 
