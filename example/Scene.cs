@@ -174,7 +174,7 @@ namespace nope.ld35.example
 		private static GameObject PowerUpPrefab( PowerUp.TYPES type )
 		{
 			GameObject powerUp = Node(Prefabs, type.ToString());
-			Add<PowerUp>(powerUp, p => { p.Type = type; p.clip = new AudioClip("power-up"); });
+			Add<PowerUp>(powerUp, p => { p.Type = type; p.clip = new AudioClip("power-up") { length = 1f }; });
 			Add<AudioSource>(powerUp);
 			Add<CircleCollider2D>(powerUp).isTrigger = true;
 			foreach( string icon in new[] { "Health", "Explosion", "Spikes" } )

@@ -16,6 +16,7 @@ namespace UnityEngine
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Object> destroyQueue = new List<Object>();
+        internal static readonly List<(Object obj, double due)> timedDestroys = new List<(Object, double)>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<(Animator animator, double due, Action<Animator> action)> animationEvents = new List<(Animator, double, Action<Animator>)>();
         internal static double time;
@@ -33,6 +34,8 @@ namespace UnityEngine
             coroutines.Clear();
             animationEvents.Clear();
             Physics2D.ignored.Clear();
+            Physics2D.contacts.Clear();
+            timedDestroys.Clear();
             Input.Clear();
             UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.Clear();
             Application.HasQuit = false;
@@ -70,6 +73,12 @@ namespace UnityEngine
                 if (animationEvent.animator.gameObject.activeInHierarchy) animationEvent.action(animationEvent.animator);
             }
             Resume(coroutine => coroutine.wait is WaitForEndOfFrame);
+            foreach (var timed in timedDestroys.ToArray())
+            {
+                if (timed.due > time + Epsilon) continue;
+                timedDestroys.Remove(timed);
+                destroyQueue.Add(timed.obj);
+            }
             foreach (Object obj in destroyQueue.ToArray()) Remove(obj);
             destroyQueue.Clear();
             Input.Clear();

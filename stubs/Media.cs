@@ -58,6 +58,11 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public AudioClip(string name) { this.name = name; }
+
+        /// <summary>
+        /// Seconds the clip lasts; set by the host.
+        /// </summary>
+        public float length;
     }
 
     public class Sprite : Object
@@ -85,6 +90,19 @@ namespace UnityEngine
         {
             Playing = clip;
             startedAt = Engine.time;
+        }
+
+        /// <summary>
+        /// Plays the clip from a new object at the position, destroyed once the clip has played.
+        /// </summary>
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+        {
+            GameObject obj = new GameObject("One shot audio");
+            obj.transform.position = position;
+            AudioSource source = obj.AddComponent<AudioSource>();
+            source.clip = clip;
+            source.Play();
+            Destroy(obj, clip.length);
         }
     }
 

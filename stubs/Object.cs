@@ -95,6 +95,14 @@ namespace UnityEngine
             if (!ReferenceEquals(obj, null)) Engine.destroyQueue.Add(obj);
         }
 
+        /// <summary>
+        /// Destroys the object at the end of the frame in which t scaled seconds have passed.
+        /// </summary>
+        public static void Destroy(Object obj, float t)
+        {
+            if (!ReferenceEquals(obj, null)) Engine.timedDestroys.Add((obj, Engine.time + t));
+        }
+
         public override bool Equals(object other) { return ReferenceEquals(this, other); }
 
         public override int GetHashCode() { return base.GetHashCode(); }

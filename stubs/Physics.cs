@@ -39,6 +39,20 @@ namespace UnityEngine
 
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
+        /// <summary>
+        /// Whether a contact the host reported, and has not parted, joins this collider to an
+        /// active collider on one of the layers.
+        /// </summary>
+        public bool IsTouchingLayers(int layerMask)
+        {
+            foreach (var (a, b) in Physics2D.contacts)
+            {
+                Collider2D other = a == this ? b : b == this ? a : null;
+                if (other != null && other.enabled && other.gameObject.activeInHierarchy && (layerMask & (1 << other.gameObject.layer)) != 0) return true;
+            }
+            return false;
+        }
+
         internal virtual bool Meets(Vector2 low, Vector2 high)
         {
             Bounds b = bounds;
@@ -59,7 +73,11 @@ namespace UnityEngine
             return new Bounds((Vector3)(low + high) * 0.5f, high - low);
         }
 
-        internal override void Deactivated() { Physics2D.ignored.RemoveAll(pair => pair.Item1 == this || pair.Item2 == this); }
+        internal override void Deactivated()
+        {
+            Physics2D.ignored.RemoveAll(pair => pair.Item1 == this || pair.Item2 == this);
+            Physics2D.contacts.RemoveAll(pair => pair.a == this || pair.b == this);
+        }
     }
 
     public class BoxCollider2D : Collider2D
@@ -173,6 +191,7 @@ namespace UnityEngine
         public const float FixedStep = Engine.FrameTime;
 
         internal static readonly List<(Collider2D, Collider2D)> ignored = new List<(Collider2D, Collider2D)>();
+        internal static readonly List<(Collider2D a, Collider2D b)> contacts = new List<(Collider2D, Collider2D)>();
 
         public static void IgnoreCollision(Collider2D a, Collider2D b) { ignored.Add((a, b)); }
 
@@ -221,6 +240,8 @@ namespace UnityEngine
                 if (c == null || !c.enabled || !c.gameObject.activeInHierarchy) return false;
             }
             if (ignored.Contains((a, b)) || ignored.Contains((b, a))) return false;
+            contacts.RemoveAll(pair => (pair.a == a && pair.b == b) || (pair.a == b && pair.b == a));
+            if (touching) contacts.Add((a, b));
             bool trigger = a.isTrigger || b.isTrigger;
             string message = (trigger ? "OnTrigger" : "OnCollision") + (touching ? "Enter2D" : "Exit2D");
             a.gameObject.SendMessage(message, trigger ? (object)b : new Collision2D { collider = b });

@@ -41,6 +41,8 @@ namespace nope.ld35.tests
 			WaitFor(() => enemy.CurrentState == Enemy.STATES.PLAYER_VISIBLE, 2.1f);
 			Run("wait 0.5");
 			Assert.True(enemy.Body.velocity.x > 0);
+			Run("place Circle " + (enemy.transform.position.x - 8) + " " + enemy.transform.position.y, "wait 0.5");
+			Assert.True(enemy.Body.velocity.x < 0);
 			Run("part Vision | Circle");
 			Assert.Equal(Enemy.STATES.IDLE, enemy.CurrentState);
 			Run("place Circle " + (enemy.transform.position.x + 1) + " " + enemy.transform.position.y, "touch Vision | Circle", "part Vision | Circle", "wait 4.1");
@@ -63,6 +65,8 @@ namespace nope.ld35.tests
 			Assert.Equal("enemy death", enemy.Source.Playing.name);
 			Assert.Single(All<PowerUp>());
 			Assert.Equal(enemy.transform.position, All<PowerUp>()[0].transform.position);
+			Run("touch Enemy(Clone)/Vision | Square");
+			Assert.NotEqual(Enemy.STATES.PLAYER_VISIBLE, enemy.CurrentState);
 			Run("wait 1");
 			Assert.True(enemy == null);
 		}

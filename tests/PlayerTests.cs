@@ -20,7 +20,7 @@ namespace nope.ld35.tests
 		[Fact]
 		public void TheAxisRollsTheCircleWeakerInTheAirAndNeverUpward()
 		{
-			Run("touch Circle | Collision", "axis Horizontal -1");
+			Run("touch Circle | Collision", "touch Circle | Platform - 0/Base", "part Circle | Platform - 0/Base", "axis Horizontal -1");
 			float ground = Velocity.x;
 			Assert.True(ground < 0);
 			Assert.True(Current.PlayerMovement.flippable[0].flipX);
@@ -49,7 +49,7 @@ namespace nope.ld35.tests
 		[Fact]
 		public void SpringPushesAwayFromTheTerrainOrTurnsIntoTheRhomboid()
 		{
-			Run("touch Near Terrain | Collision", "press Use Spring");
+			Run("touch Near Terrain | Collision", "touch Near Terrain | Platform - 0/Base", "part Near Terrain | Platform - 0/Base", "press Use Spring");
 			Assert.True(Velocity.y > 0);
 			Assert.Equal(0, Velocity.x, 3);
 			Assert.True(Hud.SkillSpringAnimator.GetBool("use"));

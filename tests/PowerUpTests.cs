@@ -25,6 +25,7 @@ namespace nope.ld35.tests
 			Assert.Equal("4", Hud.Lifes.text);
 			Assert.Equal("HEALTH", Hud.Notification.text);
 			Assert.Null(GameObject.Find("HEALTH(Clone)"));
+			Assert.Equal("power-up", GameObject.Find("One shot audio").GetComponent<AudioSource>().Playing.name);
 
 			Drop("SPIKES");
 			Run("press Shape Square", "touch Square | SPIKES(Clone)");

@@ -139,7 +139,7 @@ namespace nope.ld35.character
             // two meters apart
             while (distance > 2f) {
                 MovingDestination = new Vector2(TransformDestination.position.x, transform.position.y);
-                
+                diff = (MovingDestination - (Vector2)transform.position).normalized;
                 if (Body.velocity.magnitude < MaxVelocity) {
                     Body.AddForce(diff * Acceleration);
                 }

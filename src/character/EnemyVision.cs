@@ -15,15 +15,15 @@ namespace nope.ld35.character
         }
         /// <summary>
         /// Any Character-layer collider counts as the player, and its transform becomes the chase
-        /// target.
+        /// target. A dead enemy's sight reports nothing, so its stopped states stay stopped.
         /// </summary>
         private void OnTriggerEnter2D(Collider2D collider) {
-            if (LayerMask.LayerToName(collider.gameObject.layer) == "Character") {
+            if (LayerMask.LayerToName(collider.gameObject.layer) == "Character" && enemy.Life.Life > 0) {
                 enemy.OnPlayerVisible(collider.transform);
             }
         }
         private void OnTriggerExit2D(Collider2D collider) {
-            if (LayerMask.LayerToName(collider.gameObject.layer) == "Character") {
+            if (LayerMask.LayerToName(collider.gameObject.layer) == "Character" && enemy.Life.Life > 0) {
                 enemy.OnPlayerNotVisible();
             }
         }

@@ -63,8 +63,8 @@ namespace nope.ld35.scenario
 		{
 			if( clip != null )
 			{
-				Source.clip = clip;
-				Source.Play();
+				// Played from an object of its own, as this one may be destroyed in this frame.
+				AudioSource.PlayClipAtPoint(clip, transform.position);
 			}
 
 			GameUIController.Instance.Notificate(Type.ToString());

@@ -81,9 +81,8 @@ namespace nope.ld35.character.player {
         private void OnCollisionExit2D(Collision2D collision) {
             string layer = LayerMask.LayerToName(collision.gameObject.layer);
             if (layer == "Terrain" || layer == "Platform") {
-                // Leaving any one terrain or platform collider clears the flag, even while another
-                // is still touched.
-                IsOverTerrain = false;
+                // The flag holds while the shape still touches another terrain or platform collider.
+                IsOverTerrain = PlayerMovement.Collider.IsTouchingLayers(LayerMask.GetMask("Terrain", "Platform"));
                 SendMessage("OnSeparatedFromTerrain");
             }
         }

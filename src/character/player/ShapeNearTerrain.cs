@@ -100,8 +100,9 @@ namespace nope.ld35.character.player
 			string name = LayerMask.LayerToName(collider.gameObject.layer);
 			if( name == "Terrain" || name == "Platform" )
 			{
-				// NearTerrain is left as it was; IsNearTerrain alone marks the loss of contact.
-				IsNearTerrain = false;
+				// NearTerrain is left as it was; contact holds while the sensor still touches
+				// another Terrain or Platform collider.
+				IsNearTerrain = Collider.IsTouchingLayers(LayerMask.GetMask("Terrain","Platform"));
 			}
 		}
 	}

@@ -42,7 +42,9 @@ namespace nope.ld35.character.player
 
 		private void Update()
 		{
-			if( Input.GetButtonUp("Shape Square") )
+			// A release lasts one frame, and a frame may have no fixed step, so the landed square's
+			// spring release is read here.
+			if( Input.GetButtonUp("Shape Square") || ( IsGrounded && Input.GetButtonUp("Use Spring") ) )
 				Controller.SetShape(ShapeController.SHAPES.CIRCLE);
 		}
 
@@ -57,7 +59,7 @@ namespace nope.ld35.character.player
 
 				// Any nonzero axis reading at all, even dead-zone noise, turns the square back
 				// into a circle after landing.
-				if( Input.GetButtonUp("Use Spring") || Mathf.Abs(x) > 0 || Mathf.Abs(y) > 0 )
+				if( Mathf.Abs(x) > 0 || Mathf.Abs(y) > 0 )
 				{
 					Controller.SetShape(ShapeController.SHAPES.CIRCLE);
 				}
