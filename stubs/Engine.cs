@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// The frame loop a host drives: Start, fixed steps, Update, coroutines, animation events,
-    /// end of frame, then the objects destroyed in the frame are removed.
+    /// end of frame, then the objects whose destruction is due are removed.
     /// </summary>
     public static class Engine
     {
@@ -15,8 +15,7 @@ namespace UnityEngine
         private const double FrameSeconds = 0.02, Epsilon = 1e-6;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
-        internal static readonly List<Object> destroyQueue = new List<Object>();
-        internal static readonly List<(Object obj, double due)> timedDestroys = new List<(Object, double)>();
+        internal static readonly List<(Object obj, double due)> destroyQueue = new List<(Object, double)>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<(Animator animator, double due, Action<Animator> action)> animationEvents = new List<(Animator, double, Action<Animator>)>();
         internal static double time;
@@ -35,7 +34,6 @@ namespace UnityEngine
             animationEvents.Clear();
             Physics2D.ignored.Clear();
             Physics2D.contacts.Clear();
-            timedDestroys.Clear();
             Input.Clear();
             UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.Clear();
             Application.HasQuit = false;
@@ -73,14 +71,12 @@ namespace UnityEngine
                 if (animationEvent.animator.gameObject.activeInHierarchy) animationEvent.action(animationEvent.animator);
             }
             Resume(coroutine => coroutine.wait is WaitForEndOfFrame);
-            foreach (var timed in timedDestroys.ToArray())
+            foreach (var queued in destroyQueue.ToArray())
             {
-                if (timed.due > time + Epsilon) continue;
-                timedDestroys.Remove(timed);
-                destroyQueue.Add(timed.obj);
+                if (queued.due > time + Epsilon) continue;
+                destroyQueue.Remove(queued);
+                Remove(queued.obj);
             }
-            foreach (Object obj in destroyQueue.ToArray()) Remove(obj);
-            destroyQueue.Clear();
             Input.Clear();
         }
 

@@ -90,17 +90,14 @@ namespace UnityEngine
             return array;
         }
 
-        public static void Destroy(Object obj)
-        {
-            if (!ReferenceEquals(obj, null)) Engine.destroyQueue.Add(obj);
-        }
+        public static void Destroy(Object obj) { Destroy(obj, 0f); }
 
         /// <summary>
         /// Destroys the object at the end of the frame in which t scaled seconds have passed.
         /// </summary>
         public static void Destroy(Object obj, float t)
         {
-            if (!ReferenceEquals(obj, null)) Engine.timedDestroys.Add((obj, Engine.time + t));
+            if (!ReferenceEquals(obj, null)) Engine.destroyQueue.Add((obj, Engine.time + t));
         }
 
         public override bool Equals(object other) { return ReferenceEquals(this, other); }
