@@ -75,7 +75,7 @@ namespace nope.ld35.character.player {
             // Converts the normal to degrees and subtracts 90 so the spring sprite points along
             // it; a normal of (0,1) gives 90-90 = 0.
             SpringAngle = Mathf.Atan2(normal.y, normal.x);
-		    SpringAngle *= 57.29578f;
+            SpringAngle *= Mathf.Rad2Deg;
 
             SpringAngle -= 90;
 
