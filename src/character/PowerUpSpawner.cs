@@ -19,7 +19,7 @@ namespace nope.ld35.character
 				// The array must not be empty whenever a drop is rolled.
 				GameObject powerUp = powerUps[UnityEngine.Random.Range(0, powerUps.Length)];
 
-				GameObject instance = GameObject.Instantiate(powerUp) as GameObject;
+				GameObject instance = GameObject.Instantiate(powerUp);
 				// The drop is parented to the dying character's parent, so it stays when the
 				// character is destroyed.
 				instance.transform.parent = this.transform.parent;

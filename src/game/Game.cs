@@ -116,7 +116,7 @@ namespace nope.ld35.game
 			GameObject scenario = GetNextScenario();
 			if( scenario != null )
 			{
-				GameObject instance = GameObject.Instantiate(scenario) as GameObject;
+				GameObject instance = GameObject.Instantiate(scenario);
 				instance.name = scenario.name;
 				instance.transform.parent = Scenario;
 				instance.transform.localPosition = Vector3.zero;
@@ -140,7 +140,7 @@ namespace nope.ld35.game
 					float x = ghost.transform.position.x;
 					float y = ghost.transform.position.y;
 					
-					GameObject instance = GameObject.Instantiate(this.Ghost) as GameObject;
+					GameObject instance = GameObject.Instantiate(this.Ghost);
 					instance.transform.parent = this.Ghosts;
 					instance.transform.position = new Vector3(x,y,0);
 					instance.transform.localScale = Vector3.one;

@@ -18,7 +18,7 @@ namespace nope.ld35.scenario
 			GameObject prefab = GetNextCharacter();
 			if( prefab != null )
 			{
-				GameObject instance = GameObject.Instantiate(prefab) as GameObject;
+				GameObject instance = GameObject.Instantiate(prefab);
 				instance.transform.parent = this.transform;
 				instance.transform.localPosition = Vector3.zero;
 				instance.transform.localRotation = Quaternion.identity;
