@@ -102,8 +102,8 @@ namespace nope.ld35.scenario {
             MusicManager.Instance.PlayMain();
             // The integer Random.Range leaves out the upper end, so with 2 and 4 this gives 2 or 3
             // platforms, never MaxPlatforms.
-            int num = UnityEngine.Random.Range(MinPlatforms, MaxPlatforms);
-            for (int i = 0; i < num; i++) {
+            int platformCount = UnityEngine.Random.Range(MinPlatforms, MaxPlatforms);
+            for (int i = 0; i < platformCount; i++) {
                 GameObject platform = GeneratePlatform();
                 platform.name = "Platform - " + i;
             }
