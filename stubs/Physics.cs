@@ -39,6 +39,8 @@ namespace UnityEngine
 
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
+        internal bool Active { get { return enabled && gameObject.activeInHierarchy; } }
+
         /// <summary>
         /// Whether a contact the host reported, and has not parted, joins this collider to an
         /// active collider on one of the layers.
@@ -48,7 +50,7 @@ namespace UnityEngine
             foreach (var (a, b) in Physics2D.contacts)
             {
                 Collider2D other = a == this ? b : b == this ? a : null;
-                if (other != null && other.enabled && other.gameObject.activeInHierarchy && (layerMask & (1 << other.gameObject.layer)) != 0) return true;
+                if (other != null && other.Active && (layerMask & (1 << other.gameObject.layer)) != 0) return true;
             }
             return false;
         }
@@ -237,7 +239,7 @@ namespace UnityEngine
         {
             foreach (Collider2D c in new[] { a, b })
             {
-                if (c == null || !c.enabled || !c.gameObject.activeInHierarchy) return false;
+                if (c == null || !c.Active) return false;
             }
             if (ignored.Contains((a, b)) || ignored.Contains((b, a))) return false;
             contacts.RemoveAll(pair => (pair.a == a && pair.b == b) || (pair.a == b && pair.b == a));
