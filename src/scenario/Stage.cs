@@ -115,17 +115,17 @@ namespace nope.ld35.scenario {
         protected GameObject GeneratePlatform ()
         {
             GameObject prefab = PlatformPrefabs[UnityEngine.Random.Range(0, PlatformPrefabs.Length)];
-            GameObject obj = Instantiate(prefab);
-            obj.transform.parent = Platforms.transform;
-            obj.transform.localPosition = Vector3.zero;
-            obj.transform.localRotation = Quaternion.identity;
-            obj.transform.localScale = Vector3.one;
-            Platform plat = obj.GetComponent<Platform>();
+            GameObject instance = Instantiate(prefab);
+            instance.transform.parent = Platforms.transform;
+            instance.transform.localPosition = Vector3.zero;
+            instance.transform.localRotation = Quaternion.identity;
+            instance.transform.localScale = Vector3.one;
+            Platform plat = instance.GetComponent<Platform>();
 
             // The platform is fitted within the bounds of the stage's collision polygon.
             plat.Generate(Collider.bounds);
 
-            return obj;
+            return instance;
         }
 
         public void EnemyKilled () {
