@@ -83,10 +83,10 @@ namespace nope.ld35.scenario
 			Collider2D[] colliders = Physics2D.OverlapAreaAll( collider.bounds.min, collider.bounds.max );
 			foreach( Collider2D check in colliders )
 			{
-				string name = LayerMask.LayerToName(check.gameObject.layer);
+				string layer = LayerMask.LayerToName(check.gameObject.layer);
 				if( check.gameObject != collider.gameObject )
 				{
-					if( name == "Terrain" || name == "Platform" )
+					if( layer == "Terrain" || layer == "Platform" )
 					{
 						return false;
 					}

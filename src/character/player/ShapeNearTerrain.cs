@@ -87,8 +87,8 @@ namespace nope.ld35.character.player
 
 		private void OnTriggerEnter2D( Collider2D collider )
 		{
-			string name = LayerMask.LayerToName(collider.gameObject.layer);
-			if( name == "Terrain" || name == "Platform" )
+			string layer = LayerMask.LayerToName(collider.gameObject.layer);
+			if( layer == "Terrain" || layer == "Platform" )
 			{
 				IsNearTerrain = true;
 				NearTerrain = collider;
@@ -97,8 +97,8 @@ namespace nope.ld35.character.player
 
 		private void OnTriggerExit2D( Collider2D collider )
 		{
-			string name = LayerMask.LayerToName(collider.gameObject.layer);
-			if( name == "Terrain" || name == "Platform" )
+			string layer = LayerMask.LayerToName(collider.gameObject.layer);
+			if( layer == "Terrain" || layer == "Platform" )
 			{
 				// NearTerrain is left as it was; contact holds while the sensor still touches
 				// another Terrain or Platform collider.
