@@ -106,11 +106,11 @@ namespace nope.ld35.game
 			// they are read from under Scenario.
 			AddGhosts();
 
-			foreach( Transform children in Scenario.transform )
+			foreach( Transform child in Scenario.transform )
 			{
 				// Destroy takes effect at the end of the frame, so the old and new scenarios both
 				// exist briefly in the same frame.
-				Destroy(children.gameObject);
+				Destroy(child.gameObject);
 			}
 
 			GameObject scenario = GetNextScenario();
