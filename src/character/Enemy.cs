@@ -134,12 +134,11 @@ namespace nope.ld35.character
         // try to get to destination in same y position
         public IEnumerator RutineFollowPlayer() {
             MovingDestination = new Vector2(TransformDestination.position.x, transform.position.y);
-            Vector2 diff = (MovingDestination - (Vector2)transform.position).normalized;
             float distance = Vector2.Distance(transform.position, MovingDestination);
             // two meters apart
             while (distance > 2f) {
                 MovingDestination = new Vector2(TransformDestination.position.x, transform.position.y);
-                diff = (MovingDestination - (Vector2)transform.position).normalized;
+                Vector2 diff = (MovingDestination - (Vector2)transform.position).normalized;
                 if (Body.velocity.magnitude < MaxVelocity) {
                     Body.AddForce(diff * Acceleration);
                 }
